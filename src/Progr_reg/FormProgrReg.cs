@@ -201,15 +201,15 @@ namespace Progr_reg
         }
 
         /// <summary>
-        /// The write thread is started before the progress dialog subscribes to sprin. Because it
-        /// uses BeginInvoke, its first updates are queued on the UI thread and are only handled
-        /// once ShowDialog starts pumping messages.
+        /// The write thread is started after the progress dialog subscribes to sprin, because
+        /// BeginInvoke takes sprin as it is when called. Its first updates are queued on the UI
+        /// thread and are only handled once ShowDialog starts pumping messages.
         /// </summary>
         private void buttonWriteEnc_Click(object sender, EventArgs e)
         {
-            WriteFileStart(textBoxEncName.Text.ToString());
             ShowProcess showProgress = new ShowProcess();
             sprin += new ShowProcessInfoCallback(showProgress.ShowProcessInfo);
+            WriteFileStart(textBoxEncName.Text.ToString());
             showProgress.ShowDialog();
             sprin -= new ShowProcessInfoCallback(showProgress.ShowProcessInfo);
         }
@@ -439,8 +439,8 @@ namespace Progr_reg
             try
             {
                 // Stale received bytes are discarded first, so that leftovers from earlier traffic
-                // do not count as answers.
-                Program.RsComm.serialPort1.ReadExisting();
+                // do not count as answers. Mono's ReadExisting times out when nothing is waiting.
+                Program.RsComm.serialPort1.DiscardInBuffer();
                 BreakProcess = 0;
                 if (OutFile == null)
                 {
@@ -682,18 +682,18 @@ namespace Progr_reg
 
         private void buttonWriteEvc_Click(object sender, EventArgs e)
         {
-            WriteFileStartEvc(textBoxEvcName.Text.ToString());
             ShowProcess showProgress = new ShowProcess();
             sprin += new ShowProcessInfoCallback(showProgress.ShowProcessInfo);
+            WriteFileStartEvc(textBoxEvcName.Text.ToString());
             showProgress.ShowDialog();
             sprin -= new ShowProcessInfoCallback(showProgress.ShowProcessInfo);
         }
 
         private void buttonWritePsnd_Click(object sender, EventArgs e)
         {
-            WriteFileStartEvc(textBoxPsndName.Text.ToString());
             ShowProcess showProgress = new ShowProcess();
             sprin += new ShowProcessInfoCallback(showProgress.ShowProcessInfo);
+            WriteFileStartEvc(textBoxPsndName.Text.ToString());
             showProgress.ShowDialog();
             sprin -= new ShowProcessInfoCallback(showProgress.ShowProcessInfo);
         }
@@ -701,12 +701,21 @@ namespace Progr_reg
         private void PrintOutMessage(string mes, Color col)
         {
             richTextBoxOut.Select(richTextBoxOut.Text.Length, 0);
+            int start = richTextBoxOut.TextLength;
             // The timestamp is always blue, and only the message text uses col.
             richTextBoxOut.SelectionColor = Color.Blue;
             richTextBoxOut.SelectedText += DateTime.Now.ToString("HH:mm:ss");
+            int mes_start = richTextBoxOut.TextLength;
             richTextBoxOut.SelectionColor = col;
             richTextBoxOut.SelectedText += " " + mes;
             richTextBoxOut.SelectedText += "\n";
+            // Mono does not give text put in at the caret the SelectionColor set before it, so
+            // both parts are coloured again once they stand.
+            richTextBoxOut.Select(start, mes_start - start);
+            richTextBoxOut.SelectionColor = Color.Blue;
+            richTextBoxOut.Select(mes_start, richTextBoxOut.TextLength - mes_start);
+            richTextBoxOut.SelectionColor = col;
+            richTextBoxOut.Select(richTextBoxOut.TextLength, 0);
             richTextBoxOut.ScrollToCaret();
         }
 

@@ -4,6 +4,7 @@ namespace Progr_v1
     using System;
     using System.Diagnostics;
     using System.IO.Ports;
+    using System.Threading;
 
     /// <summary>
     /// Serial transport. A frame is 02 4D 6C 02, destination address, source address, payload
@@ -61,6 +62,24 @@ namespace Progr_v1
             }
             catch
             {
+            }
+            // Mono never raises DataReceived, so there the handler is polled while the port is
+            // open, for the life of the program.
+            if (Type.GetType("Mono.Runtime") != null)
+            {
+                Thread poll = new Thread(delegate ()
+                {
+                    for (; ; )
+                    {
+                        if (this.serialPort1.IsOpen)
+                        {
+                            this.serialPort1_DataReceived(null, null);
+                        }
+                        Thread.Sleep(1);
+                    }
+                });
+                poll.IsBackground = true;
+                poll.Start();
             }
         }
 
