@@ -60,6 +60,7 @@ namespace Device
             });
             reader.IsBackground = true;
             reader.Start();
+            Console.WriteLine("Device on " + input.Name);
             for (; ; )
             {
                 byte b;
