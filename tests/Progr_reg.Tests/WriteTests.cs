@@ -37,6 +37,21 @@ namespace Progr_reg.Tests
         }
 
         [Fact]
+        public void Choosing_a_file_fills_its_box()
+        {
+            using (Rig rig = Rig.WithForm(false))
+            {
+                string path = Path.Combine(rig.Folder, "x.enc");
+                File.WriteAllText(path, "");
+                Click(Program.MainForm, "buttonChangeEnc");
+                Form dialog = null;
+                Wait(() => (dialog = Ui(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != Program.MainForm))) != null);
+                Ui(() => { dialog.ActiveControl.Text = path; ((Button)dialog.AcceptButton).PerformClick(); return 0; });
+                Wait(() => Text(Program.MainForm, "textBoxEncName") == path);
+            }
+        }
+
+        [Fact]
         public void Firmware_reaches_the_loader_through_restart_and_is_written_segment_by_segment()
         {
             using (Rig rig = Rig.WithForm())
