@@ -12,10 +12,10 @@ namespace Progr_v1
     /// </summary>
     public class RS_CommunicationNet1 : CommunicationNet1, IDisposable
     {
-        private byte[] rx_buffer = new byte[0xbb8];
+        private byte[] rx_buffer = new byte[3000];
         private int rx_cnt = 0;
-        private byte[] rx_message = new byte[0xbb8];
-        public byte[] rx_bytes = new byte[0xbb8];
+        private byte[] rx_message = new byte[3000];
+        public byte[] rx_bytes = new byte[3000];
         public int rx_byte_cnt;
         private changestate changestateOBR_;
         public string ComPort = "Com1";
@@ -57,8 +57,8 @@ namespace Progr_v1
                 this.serialPort1.StopBits = StopBits.Two;
                 this.serialPort1.WriteTimeout = 200;
                 this.serialPort1.DataReceived += new SerialDataReceivedEventHandler(this.serialPort1_DataReceived);
-                this.serialPort1.ReadBufferSize = 0xbb8;
-                this.serialPort1.WriteBufferSize = 0xbb8;
+                this.serialPort1.ReadBufferSize = 3000;
+                this.serialPort1.WriteBufferSize = 3000;
             }
             catch
             {
@@ -272,8 +272,8 @@ namespace Progr_v1
                 b[2] = 0x6c;
                 b[3] = 2;
                 b[4] = (byte) adr;
-                // Outgoing frames always carry 0xFF, MY_ADR, as the source address.
-                b[5] = 0xff;
+                // Outgoing frames always carry MY_ADR as the source address.
+                b[5] = (byte) mess_adr.MY_ADR;
                 b[6] = (byte) len;
                 int i = 0;
                 while (i < len)
@@ -309,7 +309,7 @@ namespace Progr_v1
                     {
                         cnt = this.rx_buffer.Length - this.rx_cnt;
                     }
-                    int rx_cnt = this.rx_cnt;
+                    int rx_ofs = this.rx_cnt;
                     int i = 0;
                     this.serialPort1.Read(this.rx_buffer, this.rx_cnt, cnt);
                     this.rx_cnt += cnt;
@@ -317,8 +317,8 @@ namespace Progr_v1
                     // is never reset here.
                     while ((i < cnt) && (this.rx_byte_cnt < this.rx_bytes.Length))
                     {
-                        this.rx_bytes[this.rx_byte_cnt] = this.rx_buffer[rx_cnt];
-                        rx_cnt++;
+                        this.rx_bytes[this.rx_byte_cnt] = this.rx_buffer[rx_ofs];
+                        rx_ofs++;
                         i++;
                         this.rx_byte_cnt++;
                     }
@@ -335,8 +335,8 @@ namespace Progr_v1
                         {
                             byte[] b = new byte[len];
                             Array.Copy(this.rx_message, 7, b, 0, len);
-                            // Frames with address 0xFF are not passed to the handler.
-                            if ((this.InMessageObr_ != null) && (adr != 0xff))
+                            // Frames from MY_ADR are not passed to the handler.
+                            if ((this.InMessageObr_ != null) && (adr != (int) mess_adr.MY_ADR))
                             {
                                 this.InMessageObr_(ref b, len, adr);
                             }
