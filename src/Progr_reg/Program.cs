@@ -81,9 +81,8 @@ namespace Progr_reg
         {
             foreach(string item in setup_list)
             {
-                // An empty char array trims whitespace. Keys match case-insensitively, and a later
-                // matching line overrides an earlier one.
-                string tstr = item.TrimStart(new char[0]);
+                // Keys match case-insensitively, and a later matching line overrides an earlier one.
+                string tstr = item.TrimStart();
                 if(tstr.ToUpper().StartsWith("COM="))
                 {
                     Comport = tstr.Substring(tstr.IndexOf("=") + 1).Trim();
@@ -105,7 +104,7 @@ namespace Progr_reg
             int index = 0;
             foreach(string item in setup_list)
             {
-                string tstr2 = item.TrimStart(new char[0]);
+                string tstr2 = item.TrimStart();
                 if(tstr2.ToUpper().StartsWith(type.ToUpper()))
                 {
                     // Writing back an unchanged value leaves the flag clear, so the file is not
