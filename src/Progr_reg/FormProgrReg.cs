@@ -5,6 +5,7 @@ using System.IO;
 using System.IO.Ports;
 using System.Text;
 using System.Threading; // sleep
+using Progr_v1;
 
 namespace Progr_reg
 {
@@ -108,8 +109,8 @@ namespace Progr_reg
         {
             textBoxDeviceName.Text = null;
             byte[] mess = new byte[1];
-            mess[0] = 0x00;
-            Program.RsComm.send_message(ref mess, 1, 0);
+            mess[0] = (byte)RS_CommunicationNet1.mess_types.MT_ECHO;
+            Program.RsComm.send_message(ref mess, 1, (int)RS_CommunicationNet1.mess_adr.COMMON_ADR);
         }
 
         void showDevName(string str)
@@ -127,32 +128,26 @@ namespace Progr_reg
 
         /// <summary>
         /// This runs on the serial receive side, not on the UI thread, so any text shown goes
-        /// through Invoke. Command 32 is terminal text, 1 is the device name reply, which also sets
-        /// echo_answer_yes for the profile search, and 0x03 is the profile segment and size reply.
+        /// through Invoke. MT_TEXT_MESSAGE is terminal text, 1 is the device name reply, which also
+        /// sets echo_answer_yes for the profile search, and 0x03 is the profile segment and size
+        /// reply.
         /// </summary>
         void InMessageObr(ref byte[] mess, int len, int adr)
         {
-            byte cmd;
-            switch (cmd = mess[0])
+            switch (mess[0])
             {
-                case 32:
+                case (byte)RS_CommunicationNet1.mess_types.MT_TEXT_MESSAGE:
                     {
-                        string sss = "";
                         Encoding c1251 = Encoding.GetEncoding(1251);
-                        sss = c1251.GetString(mess, 1, len - 1);
-                        Action<string> action = new Action<string>(showInMess);
-                        base.Invoke(action, new object[] { sss });
+                        string text = c1251.GetString(mess, 1, len - 1);
+                        Invoke(new Action<string>(showInMess), new object[] { text });
                     }
                     break;
                 case 1:
                     {
-                        string sss = "";
                         Encoding c1251 = Encoding.GetEncoding(1251);
-                        sss = c1251.GetString(mess, 1, len - 1);
-                        {
-                            Action<string> action = new Action<string>(showDevName);
-                            base.Invoke(action, new object[] { sss });
-                        }
+                        string name = c1251.GetString(mess, 1, len - 1);
+                        Invoke(new Action<string>(showDevName), new object[] { name });
                         echo_answer_yes = 1;
                     }
                     break;
@@ -163,9 +158,8 @@ namespace Progr_reg
                     evc_progr_segment = mess[1] + 0x100 * mess[2];
                     if (len >= 8)
                     {
-                        MemoryStream ms = new MemoryStream(mess, 4, 4);
-                        BinaryReader ms_x = new BinaryReader(ms);
-                        evc_progr_maxlen = ms_x.ReadUInt32();
+                        BinaryReader reader = new BinaryReader(new MemoryStream(mess, 4, 4));
+                        evc_progr_maxlen = reader.ReadUInt32();
                     }
                     break;
                 }
@@ -209,7 +203,7 @@ namespace Progr_reg
         {
             ShowProcess showProgress = new ShowProcess();
             sprin += new ShowProcessInfoCallback(showProgress.ShowProcessInfo);
-            WriteFileStart(textBoxEncName.Text.ToString());
+            WriteFileStart(textBoxEncName.Text);
             showProgress.ShowDialog();
             sprin -= new ShowProcessInfoCallback(showProgress.ShowProcessInfo);
         }
@@ -251,8 +245,7 @@ namespace Progr_reg
                 {
                     OutFile = new MemoryStream();
                 }
-                byte[] full_file = null;
-                full_file = File.ReadAllBytes(WriteFileNameSrc);
+                byte[] full_file = File.ReadAllBytes(WriteFileNameSrc);
                 
                 BeginInvoke(sprin, new object[] { "", 0, "Запись прошивки. Файл: " + WriteFileNameSrc + "(" + full_file.Length / 2 + " байт)" });
                 // The .enc file holds hex text, two ASCII characters per byte, which are packed in
@@ -326,7 +319,7 @@ namespace Progr_reg
                     {
                         step2 = 0;
                         byte[] m1 = Encoding.ASCII.GetBytes(" ReStarT");
-                        Program.RsComm.send_message(ref m1, m1.Length, 0);
+                        Program.RsComm.send_message(ref m1, m1.Length, (int)RS_CommunicationNet1.mess_adr.COMMON_ADR);
                     }
                 }
                 // This pause comes after the device answers and before the first segment is sent,
@@ -366,8 +359,8 @@ namespace Progr_reg
                         progr_st = 2;
                         break;
                     }
-                    enc_errors kkk = (enc_errors)Program.RsComm.rx_bytes[Program.RsComm.rx_byte_cnt - 1];
-                    switch (kkk)
+                    enc_errors seg_status = (enc_errors)Program.RsComm.rx_bytes[Program.RsComm.rx_byte_cnt - 1];
+                    switch (seg_status)
                     {
                         case enc_errors.Error_OK:
                             segment_nak = 0;
@@ -422,7 +415,6 @@ namespace Progr_reg
         void WriteFileStart(string src_name)
         {
             WriteFileNameSrc = src_name;
-            WriteFileThread = null;
             WriteFileThread = new Thread(new ThreadStart(this.WriteFile));
             WriteFileThread.Start();
         }
@@ -446,8 +438,7 @@ namespace Progr_reg
                 {
                     OutFile = new MemoryStream();
                 }
-                byte[] full_file = null;
-                full_file = File.ReadAllBytes(WriteFileNameSrc);
+                byte[] full_file = File.ReadAllBytes(WriteFileNameSrc);
                 // A container gets a 5-byte prefix, "psnd" followed by a zero byte. That prefix is
                 // the name sent in the start command below. A profile is expected to carry its own
                 // zero-terminated name at its start.
@@ -462,12 +453,12 @@ namespace Progr_reg
                 BeginInvoke(sprin, new object[] { "", 0, "Запись профиля. Файл: " + WriteFileNameSrc + "(" + full_file.Length + " байт)" });
                 BeginInvoke(sprin, new object[] { "Поиск устройства", 0, "" });
                 byte[] mess = new byte[1];
-                mess[0] = 0x0;
+                mess[0] = (byte)RS_CommunicationNet1.mess_types.MT_ECHO;
                 echo_answer_yes = 0;
                 step = 0;
                 for (; ; )
                 {
-                    Program.RsComm.send_message(ref mess, 1, 0);
+                    Program.RsComm.send_message(ref mess, 1, (int)RS_CommunicationNet1.mess_adr.COMMON_ADR);
                     for (i = 0; i < 5; i++)
                     {
                         Thread.Sleep(10);
@@ -498,8 +489,8 @@ namespace Progr_reg
                 Thread.Sleep(100);
                 BeginInvoke(sprin, new object[] { "Программирование", 0, "" });
                 mess = new byte[100];
-                mess[0] = 02;
-                // Up to 20 name bytes, including the terminating zero, go after command byte 0x02.
+                mess[0] = (byte)RS_CommunicationNet1.mess_types.MT_PROGR_BEGIN;
+                // Up to 20 name bytes, including the terminating zero, go after MT_PROGR_BEGIN.
                 // Afterward, i is the byte count, so start_indx points at the first data byte. For
                 // a container, "psnd\0" gives i=5 and data begins at offset 5.
                 for (i = 0; i < 20; i++)
@@ -510,7 +501,7 @@ namespace Progr_reg
                 i++;
                 int start_indx = i;
                 evc_progr_segment = 0;
-                Program.RsComm.send_message(ref mess, 1 + i, 0);
+                Program.RsComm.send_message(ref mess, 1 + i, (int)RS_CommunicationNet1.mess_adr.COMMON_ADR);
                 for (i = 0; i < 300; i++)
                 {
                     Thread.Sleep(10);
@@ -541,7 +532,7 @@ namespace Progr_reg
                 int full_len = full_file.Length;
                 int seg_len = evc_progr_segment;
                 int code_get_p = 0;
-                int iii = 0;
+                int progr_res = 0;
                 // Each frame is a 2-byte little-endian length, then the data, then a 2-byte
                 // little-endian SUM_CRC over the data. The last segment is shortened to fit the
                 // remaining bytes, so the frame buffer sized for a full segment is always big
@@ -561,7 +552,7 @@ namespace Progr_reg
                         psnd_mes[seg_len + 2] = (byte)(crc % 256);
                         psnd_mes[seg_len + 3] = (byte)(crc / 256);
                         Program.RsComm.rx_byte_cnt = 0;
-                        Program.RsComm.serialPort1.Write(psnd_mes, 0, (seg_len + 4));
+                        Program.RsComm.serialPort1.Write(psnd_mes, 0, seg_len + 4);
                         for (i = 0; i < 3000; i++)
                         {
                             Thread.Sleep(1);
@@ -576,13 +567,13 @@ namespace Progr_reg
                         }
                         if (i != -1)
                         {
-                            iii = 5;
+                            progr_res = 5;
                             break;
                         }
-                        iii = Program.RsComm.rx_bytes[Program.RsComm.rx_byte_cnt - 1];
-                        if (iii != 1)
+                        progr_res = Program.RsComm.rx_bytes[Program.RsComm.rx_byte_cnt - 1];
+                        if (progr_res != 1)
                         {
-                            iii = 0;
+                            progr_res = 0;
                             break;
                         }
                         code_get_p = (100 * (start_indx + seg_len) / full_len);
@@ -593,7 +584,7 @@ namespace Progr_reg
                         }
                         start_indx += seg_len;
                     }
-                    if (iii == 1)
+                    if (progr_res == 1)
                     {
                         // A zero-length frame marks the end of the data. The device then answers
                         // with status byte 3 at index 2 to start verification, and the final
@@ -601,7 +592,7 @@ namespace Progr_reg
                         psnd_mes[0] = 0;
                         psnd_mes[1] = 0;
                         Program.RsComm.rx_byte_cnt = 0;
-                        Program.RsComm.serialPort1.Write(psnd_mes, 0, (2));
+                        Program.RsComm.serialPort1.Write(psnd_mes, 0, 2);
                         for (i = 0; i < 100; i++)
                         {
                             Thread.Sleep(16);
@@ -613,13 +604,13 @@ namespace Progr_reg
                         }
                         if (i != -1)
                         {
-                            iii = 5;
+                            progr_res = 5;
                         }
                         else
                         {
-                            iii = Program.RsComm.rx_bytes[2];
+                            progr_res = Program.RsComm.rx_bytes[2];
                         }
-                        if (iii == 3)
+                        if (progr_res == 3)
                         {
                             BeginInvoke(sprin, new object[] { "Проверка", 0, "" });
                             for (i = 0; i < 1000; i++)
@@ -633,18 +624,18 @@ namespace Progr_reg
                             }
                             if (i != -1)
                             {
-                                iii = 5;
+                                progr_res = 5;
                             }
                             else
                             {
-                                iii = Program.RsComm.rx_bytes[3];
+                                progr_res = Program.RsComm.rx_bytes[3];
                             }
                         }
                     }
-                    // The result code iii is 2 for success, 0 for a rejected segment or a short
+                    // The result code progr_res is 2 for success, 0 for a rejected segment or a short
                     // write loop, and 5 when the device gave no response. Any other value falls
                     // through to the generic error.
-                    switch (iii)
+                    switch (progr_res)
                     {
                         case 2:
                             BeginInvoke(sprin, new object[] { "Программирование завершено успешно.", code_get_p, "Программирование завершено успешно." });
@@ -675,7 +666,6 @@ namespace Progr_reg
         void WriteFileStartEvc(string src_name)
         {
             WriteFileNameSrc = src_name;
-            WriteFileThread = null;
             WriteFileThread = new Thread(new ThreadStart(this.WriteFileEvc));
             WriteFileThread.Start();
         }
@@ -684,7 +674,7 @@ namespace Progr_reg
         {
             ShowProcess showProgress = new ShowProcess();
             sprin += new ShowProcessInfoCallback(showProgress.ShowProcessInfo);
-            WriteFileStartEvc(textBoxEvcName.Text.ToString());
+            WriteFileStartEvc(textBoxEvcName.Text);
             showProgress.ShowDialog();
             sprin -= new ShowProcessInfoCallback(showProgress.ShowProcessInfo);
         }
@@ -693,7 +683,7 @@ namespace Progr_reg
         {
             ShowProcess showProgress = new ShowProcess();
             sprin += new ShowProcessInfoCallback(showProgress.ShowProcessInfo);
-            WriteFileStartEvc(textBoxPsndName.Text.ToString());
+            WriteFileStartEvc(textBoxPsndName.Text);
             showProgress.ShowDialog();
             sprin -= new ShowProcessInfoCallback(showProgress.ShowProcessInfo);
         }
@@ -722,11 +712,11 @@ namespace Progr_reg
         private void buttonSend_Click(object sender, EventArgs e)
         {
             byte[] mess = new byte[100];
-            mess[0] = 32;
+            mess[0] = (byte)RS_CommunicationNet1.mess_types.MT_TEXT_MESSAGE;
             string str = textBoxIn.Text;
             int i = 1;
-            // The terminal text is sent in Windows-1251, matching the decoding of incoming command
-            // 32 messages.
+            // The terminal text is sent in Windows-1251, matching the decoding of incoming
+            // MT_TEXT_MESSAGE messages.
             byte[] n_buff = Encoding.Convert(Encoding.Unicode, Encoding.GetEncoding(1251), Encoding.Unicode.GetBytes(str));
             foreach (byte bb in n_buff)
             {
@@ -737,20 +727,8 @@ namespace Progr_reg
             // array initialization. The length i+2 includes both bytes. The 100-byte buffer limits
             // the encoded text to 97 bytes.
             mess[1 + i] = 0;
-
-            {
-                int adrr = 0;
-                try
-                {
-                    adrr = 0;
-                }
-                catch
-                {
-                    adrr = 0;
-                }
-                Program.Net1Comm.send_message(ref mess, i + 2, adrr);
-                this.showOutMess(str);
-            }
+            Program.Net1Comm.send_message(ref mess, i + 2, (int)RS_CommunicationNet1.mess_adr.COMMON_ADR);
+            this.showOutMess(str);
         }
 
         /// <summary>
