@@ -632,9 +632,9 @@ namespace Progr_reg
                             }
                         }
                     }
-                    // The result code progr_res is 2 for success, 0 for a rejected segment or a short
-                    // write loop, and 5 when the device gave no response. Any other value falls
-                    // through to the generic error.
+                    // The result code progr_res is 2 for success, 0 for a rejected segment or a
+                    // short write loop, and 5 when the device gave no response. Any other value
+                    // falls through to the generic error.
                     switch (progr_res)
                     {
                         case 2:
