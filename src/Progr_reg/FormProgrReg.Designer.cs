@@ -267,6 +267,7 @@ namespace Progr_reg
             // 
             this.textBoxIn.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right)));
             this.textBoxIn.Location = new System.Drawing.Point(6, 73);
+            this.textBoxIn.MaxLength = 88;
             this.textBoxIn.Name = "textBoxIn";
             this.textBoxIn.Size = new System.Drawing.Size(294, 20);
             this.textBoxIn.TabIndex = 1;

@@ -724,8 +724,9 @@ namespace Progr_reg
                 i++;
             }
             // The zero terminator is written one byte past i, leaving mess[i] as zero from the
-            // array initialization. The length i+2 includes both bytes. The 100-byte buffer limits
-            // the encoded text to 97 bytes.
+            // array initialization. The length i+2 includes both bytes. textBoxIn takes at most 88
+            // characters, one byte each in Windows-1251, so the message fits send_message's
+            // 91-byte payload.
             mess[1 + i] = 0;
             Program.Net1Comm.send_message(ref mess, i + 2, (int)RS_CommunicationNet1.mess_adr.COMMON_ADR);
             this.showOutMess(str);

@@ -1,4 +1,6 @@
+using System;
 using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 using static Progr_reg.Tests.Rig;
@@ -35,6 +37,24 @@ namespace Progr_reg.Tests
                 Assert.Equal(Color.Red, Ui(() => { box.Select(box.Text.IndexOf("привет"), 1); return box.SelectionColor; }));
                 Assert.Equal(Color.Blue, Ui(() => { box.Select(box.Text.LastIndexOf("привет"), 1); return box.SelectionColor; }));
                 Assert.Equal(Color.Blue, Ui(() => { box.Select(0, 1); return box.SelectionColor; }));
+            }
+        }
+
+        [Fact]
+        public void Terminal_text_typed_past_a_frame_is_cut_to_fit()
+        {
+            using (Rig.WithForm())
+            {
+                Control box_in = Find(Program.MainForm, "textBoxIn");
+                MethodInfo wnd_proc = typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance);
+                foreach (char c in new string('a', 100) + "\r")
+                {
+                    // WM_CHAR, as a key typed into the box.
+                    Ui(() => wnd_proc.Invoke(box_in, new object[] { Message.Create(box_in.Handle, 0x102, (IntPtr)c, IntPtr.Zero) }));
+                }
+                RichTextBox box = (RichTextBox)Find(Program.MainForm, "richTextBoxOut");
+                Wait(() => Ui(() => box.Lines.Length) > 2);
+                Assert.EndsWith(" " + new string('a', 88), Ui(() => box.Lines[1]).TrimEnd('\0'));
             }
         }
     }
