@@ -379,6 +379,9 @@ namespace Progr_reg
                                 progr_st = 1;
                             }
                             break;
+                        default:
+                            progr_st = 1;
+                            break;
                     }
                     // The percentage is computed before seg_no is advanced. For example, with
                     // seg_no 500, seg_len 258 and a 1000-byte image, 100*758/1000 gives 75.

@@ -66,6 +66,34 @@ namespace Progr_reg.Tests
         }
 
         [Fact]
+        public void A_firmware_segment_status_other_than_OK_or_CRC_is_an_error()
+        {
+            using (Rig rig = Rig.WithForm(false))
+            using (FileStream far = new FileStream(rig.Line.Far, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1))
+            {
+                Put(rig, "textBoxEncName", "a.enc", Encoding.ASCII.GetBytes("0001AA"));
+                Form dialog = Write("buttonWriteEnc", d =>
+                {
+                    // The test is the loader: 'w' to the probe, then the segment's echo and 0x33.
+                    string got = "";
+                    while (!got.EndsWith("\0\x01\xaa", StringComparison.Ordinal))
+                    {
+                        got += (char)far.ReadByte();
+                        if (got.EndsWith("UPdate>\0", StringComparison.Ordinal))
+                        {
+                            far.WriteByte((byte)'w');
+                            far.Flush();
+                        }
+                    }
+                    far.Write(new byte[] { 0, 1, 0xaa, 0x33 }, 0, 4);
+                    far.Flush();
+                });
+                Assert.Contains("Ошибка - CRC", Text(dialog, "textBoxReport"));
+                Ok(dialog);
+            }
+        }
+
+        [Fact]
         public void Profile_is_written_in_segments_under_its_own_name()
         {
             using (Rig rig = Rig.WithForm())
