@@ -311,7 +311,7 @@ namespace Progr_v1
                     }
                     int rx_ofs = this.rx_cnt;
                     int i = 0;
-                    this.serialPort1.Read(this.rx_buffer, this.rx_cnt, cnt);
+                    cnt = this.serialPort1.Read(this.rx_buffer, this.rx_cnt, cnt);
                     this.rx_cnt += cnt;
                     // Raw received bytes are also copied to rx_bytes until it fills; rx_byte_cnt
                     // is never reset here.
