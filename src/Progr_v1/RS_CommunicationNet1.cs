@@ -47,7 +47,6 @@ namespace Progr_v1
             {
                 ComPort = portname;
                 this.serialPort1 = new SerialPort();
-                this.serialPort1.PortName = ComPort;
                 // The baud rate is read from Program.Comspeed here, so it has to be parsed before
                 // construction.
                 this.serialPort1.BaudRate = Convert.ToInt32(Program.Comspeed);
@@ -59,6 +58,9 @@ namespace Progr_v1
                 this.serialPort1.DataReceived += new SerialDataReceivedEventHandler(this.serialPort1_DataReceived);
                 this.serialPort1.ReadBufferSize = 3000;
                 this.serialPort1.WriteBufferSize = 3000;
+                // The name is set last: a name the port refuses throws, and it must not skip the
+                // settings and the receive handler above.
+                this.serialPort1.PortName = ComPort;
             }
             catch
             {
